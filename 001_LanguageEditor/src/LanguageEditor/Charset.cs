@@ -543,7 +543,7 @@ namespace LanguageEditor
             char i = (char)(page * 0x40);
             f.WriteLine();
             f.WriteLine("/* Bitmappage " + page + " */");
-            for (int j = 0; j < 0x3f; j++)
+            for (int j = 0; j < 0x40; j++)
             {
                 // Only membership in Chars counts here; the bitmap stored in Chars is not used.
                 if (contains((char)(i + j) + ""))
@@ -888,7 +888,9 @@ namespace LanguageEditor
         {
             foreach (Character ch in Chars)
             {
-                ch.DrawRectangle();
+                // Chars[0] ('\0') has no bitmap.
+                if (ch.bm != null)
+                    ch.DrawRectangle();
             }
         }
 

@@ -15,5 +15,7 @@ namespace LanguageEditor
         public static Form mainform = null;
         public static bool nosave = false;
         public static bool admin;
+        // Folder the languages were loaded from; Save writes them back there.
+        public static string folder = null;
     }
 }

@@ -34,6 +34,7 @@ namespace LanguageEditor
                 {
                     
                     f.Text += " " + arg;
+                    Globals.folder = arg;
                     string[] files = Directory.GetFiles(arg, "*.xml");
                     foreach (string file in files)
                     {

@@ -1,9 +1,6 @@
 using SourceGrid;
 using SourceGrid.Cells;
-using SourceGrid.Cells.Views;
-using SourceGrid.Cells.Controllers;
 using SourceGrid.Cells.Editors;
-using SourceGrid.Selection;
 using DevAge.Drawing;
 using System.Drawing;
 

@@ -160,7 +160,7 @@ namespace QNCommunication
                                 newTelegram.Data = data;
                             }
                             telegramlist.Add(newTelegram);
-                            i += bytelist[i + 3] + 6;
+                            i += bytelist[i] + 4;
                         }
                         else
                             i++;

@@ -43,7 +43,7 @@ namespace QNCommunication
             // The search runs on the UI thread, so pumping messages here lets the dialog paint
             // before the first port is queried.
             Application.DoEvents();
-            foreach (QNCommPort p in QNCommPort.getComPorts())
+            foreach (QNCommPort p in QNCommPort.getComPorts() ?? new List<QNCommPort>())
             {
                 // Any exception ends work on this port only; the search moves on to the next port.
                 try
@@ -107,7 +107,7 @@ namespace QNCommunication
                         // The serial is built from the first three data bytes of the first
                         // telegram in the broadcast reply.
                         tmpGauge.Serial = new SerialNumber(telegramList[0].Data[0], telegramList[0].Data[1], telegramList[0].Data[2]);
-                        response = p.readWithChecksum(tmpGauge, QNC_READGAUGEINFO);
+                        response = p.readWithChecksum(tmpGauge, QNC_READGAUGEINFO, null);
 
                         // Device Info
                         if (response != null)

@@ -56,7 +56,7 @@ namespace QNCommunication
             // Byte layout from index: length L at +1, serial at +2..+4, command at +5, data at +6,
             // checksum high and low bytes after the data. If a check fails, every field keeps its
             // default and data stays null.
-            if (index > 0 && index < bytelist.Count - 5)
+            if (index >= 0 && index < bytelist.Count - 5)
             {
                 // A telegram needs L + 8 bytes, for example 10 bytes from index when L is 2.
                 if (index + bytelist[index + 1] + 8 <= bytelist.Count)
@@ -115,6 +115,12 @@ namespace QNCommunication
         #region Private member functions
         private void CalculateCheckSum(ref byte[] t)
         {
+            // Two-byte big-endian sum of all bytes before the two trailing ones.
+            int sum = 0;
+            for (int i = 0; i < t.Length - 2; i++)
+                sum += t[i];
+            t[t.Length - 2] = (byte)(sum / 256);
+            t[t.Length - 1] = (byte)(sum % 256);
         }
         #endregion
     }
