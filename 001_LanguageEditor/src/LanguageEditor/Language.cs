@@ -192,7 +192,9 @@ namespace LanguageEditor
         public void generateQN()
         {
             foreach (Character car in charset.Chars)
-                car.getQNBytes();
+                // Chars[0] ('\0') has no bitmap.
+                if (car.bm != null)
+                    car.getQNBytes();
         }
 
         public void AddStatement(Statement stat)
