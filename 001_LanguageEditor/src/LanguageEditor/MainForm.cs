@@ -119,9 +119,8 @@ namespace LanguageEditor
             Language lang = e.Column == 1 ? Language.GetMasterLanguage() : EditedLanguage;
             Statement stat = lang.StatementList[e.Row - 1];
             string text = (string)e.Value;
-            if (text.Length > Globals.MAXSTRINGLEN)
+            if (TooLong(text))
             {
-                MessageBox.Show("A text may have at most " + Globals.MAXSTRINGLEN + " characters.", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 e.Cell.Value = stat.native;
                 return;
             }
@@ -177,17 +176,23 @@ namespace LanguageEditor
         }
 
         /// <summary>
+        /// Refuses a text longer than MAXSTRINGLEN with a message.
+        /// </summary>
+        private bool TooLong(string text)
+        {
+            if (text.Length <= Globals.MAXSTRINGLEN)
+                return false;
+            MessageBox.Show("A text may have at most " + Globals.MAXSTRINGLEN + " characters.", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            return true;
+        }
+
+        /// <summary>
         /// Asks for a text of at most MAXSTRINGLEN characters; null when empty or too long.
         /// </summary>
         private string AskText(string prompt)
         {
             string text = Interaction.InputBox(prompt, Text, "", -1, -1);
-            if (text.Length > Globals.MAXSTRINGLEN)
-            {
-                MessageBox.Show("A text may have at most " + Globals.MAXSTRINGLEN + " characters.", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                return null;
-            }
-            return text.Length > 0 ? text : null;
+            return text.Length > 0 && !TooLong(text) ? text : null;
         }
 
         private void addStatementMenuItem_Click(object sender, EventArgs e)
