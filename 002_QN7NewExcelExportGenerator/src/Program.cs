@@ -6,16 +6,17 @@ namespace QN7_NewExcelExportGenerator
     static class Program
     {
         /// <summary>
-        /// QN7NewExcelExportGenerator.exe QN7-workbook new-workbook [sheet name or number] [rows per page]
+        /// QN7NewExcelExportGenerator.exe QN7-workbook new-workbook [sheet name or number] [rows per page, at least 50]
         /// </summary>
         internal static int Main(string[] args)
         {
-            if (args.Length < 2)
+            // Each body spans 50 rows from its offset, so fewer rows per page overwrite values.
+            int rowsPerPage = 50;
+            if (args.Length < 2 || args.Length > 3 && (!int.TryParse(args[3], out rowsPerPage) || rowsPerPage < 50))
             {
-                Console.Error.WriteLine("usage: QN7NewExcelExportGenerator.exe <QN7 workbook> <new workbook> [sheet name or number] [rows per page]");
+                Console.Error.WriteLine("usage: QN7NewExcelExportGenerator.exe <QN7 workbook> <new workbook> [sheet name or number] [rows per page, at least 50]");
                 return 2;
             }
-            int rowsPerPage = args.Length > 3 ? int.Parse(args[3]) : 50;
             ExcelBib excel = new ExcelBib(null);
             try
             {

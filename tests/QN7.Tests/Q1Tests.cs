@@ -160,6 +160,25 @@ namespace QN7.Tests
         }
 
         [Fact]
+        public void RowsPerPageBelow50IsRefusedBeforeAnyWorkbook()
+        {
+            TextWriter error = Console.Error;
+            StringWriter usage = new StringWriter();
+            Console.SetError(usage);
+            try
+            {
+                foreach (string rows in new[] { "49", "abc" })
+                    Assert.Equal(2, Program.Main(new[] { Path.Combine(dir, "none.xlsx"), Path.Combine(dir, "new.xls"), "1", rows }));
+            }
+            finally
+            {
+                Console.SetError(error);
+            }
+            Assert.Contains("at least 50", usage.ToString());
+            Assert.False(File.Exists(Path.Combine(dir, "new.xls")));
+        }
+
+        [Fact]
         public void SheetWithoutCountEndsWithoutFile()
         {
             Assert.NotEqual(0, Run(Qn7(null)));
