@@ -36,6 +36,7 @@ namespace LanguageEditor.Tests
                 form.fontMenuItem.PerformClick();
                 Assert.Equal(24, charset.fontsize);
                 form.generateMenuItem.PerformClick();
+                Assert.Equal(24, charset.AFont.SizeInPoints);
                 Assert.True(charset.Chars[1].bm.Height > height);
             });
         }
@@ -64,6 +65,7 @@ namespace LanguageEditor.Tests
             Assert.Contains(lines, l => l.EndsWith("/* 0xD0 0xBF *//* п */") && !l.StartsWith("0xFF, 0xFF, 0xFF"));
             Assert.Contains(lines, l => l.StartsWith("/* п */"));
             Assert.Contains(lines, l => l.EndsWith("/* 0xC3 0x9C *//* Ü */"));
+            Assert.Contains(lines, l => l.EndsWith("/* 0xC3 0x8D *//* Í */"));
             Assert.False(File.Exists(file + "_"));
         }
 
@@ -92,6 +94,24 @@ namespace LanguageEditor.Tests
             ch.bm.SetPixel(1, 3, Color.Black);
             ch.bm.SetPixel(1, 4, Color.FromArgb(128, 0, 0, 0));
             Assert.Equal(new List<byte> { 2, 10, 0x01, 0x02, 0x08, 0x00 }, ch.getQNBytes());
+
+            // Every byte but the last uses all 8 rows; a height of 8 fills one byte.
+            ch.bm = new Bitmap(1, 20);
+            ch.bm.SetPixel(0, 14, Color.Black);
+            Assert.Equal(new List<byte> { 1, 20, 0x00, 0x40, 0x00 }, ch.getQNBytes());
+            ch.bm = new Bitmap(1, 8);
+            ch.bm.SetPixel(0, 7, Color.Black);
+            Assert.Equal(new List<byte> { 1, 8, 0x80 }, ch.getQNBytes());
+        }
+
+        [Fact]
+        public void StoredGlyphIsTheCroppedOne()
+        {
+            Character ch = new Character('i');
+            ch.generateBitmap(new Font(FontFamily.GenericSansSerif, 12));
+            Size cropped = ch.bm.Size;
+            ch.GetImageFromString();
+            Assert.Equal(cropped, ch.bm.Size);
         }
     }
 }

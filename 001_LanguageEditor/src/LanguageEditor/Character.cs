@@ -134,6 +134,8 @@ namespace LanguageEditor
             if (req_size.Width == 0)
                 req_size.Width = req_size.Height;
 
+            g1.Dispose();
+            b1.Dispose();
             b1 = new Bitmap(req_size.Width, req_size.Height );
             b1.SetResolution(72, 72);
             g1 = Graphics.FromImage(b1);
@@ -144,7 +146,8 @@ namespace LanguageEditor
             bm = CropWidth(b1);
             #endregion
             g1.Dispose();
-            bmString = GetStringFromImage(b1);
+            bmString = GetStringFromImage(bm);
+            b1.Dispose();
         }
 
         public string GetStringFromImage( Bitmap image)
@@ -182,7 +185,11 @@ namespace LanguageEditor
         public Bitmap GetBitmapFromString(string base64)
         {
             MemoryStream ms = new MemoryStream(Convert.FromBase64String(base64));
-            Bitmap tmp = new Bitmap(ms);
+            Bitmap loaded = new Bitmap(ms);
+            // A bitmap needs its stream as long as it lives, so a copy outlives the stream.
+            Bitmap tmp = new Bitmap(loaded);
+            tmp.SetResolution(loaded.HorizontalResolution, loaded.VerticalResolution);
+            loaded.Dispose();
             ms.Close();
             ms.Dispose();
             return tmp;
@@ -226,16 +233,16 @@ namespace LanguageEditor
             Color pix;
             for (int width = 0; width < bm.Width; width++)
             {
-                for (int height = 0; height <= bm.Height / 8; height++)
+                for (int height = 0; height < (bm.Height + 7) / 8; height++)
                 {
                     content = 0;
-                    // Bits used in the last byte; the first byte always tries all 8 rows.
+                    // Bits used in the last byte; the bytes before it use all 8 rows.
                     int anz = bm.Height % 8 != 0 ? bm.Height % 8 : 8; //anzahl der bits, die genutzt werden
                     for (int bit = 0; bit < 8; bit++)
                     {
                         try
                         {
-                            if (bit < anz || height == 0)
+                            if (bit < anz || height < bm.Height / 8)
                                 pix = bm.GetPixel(width, height * 8 + bit);
                             else
                             {
@@ -338,6 +345,7 @@ namespace LanguageEditor
             p.SetResolution(72, 72);
             Graphics g = Graphics.FromImage(p);
             g.DrawImage(bm, 0, -TopW);
+            bm.Dispose();
             bm = p;
             bmString = GetStringFromImage(bm);
             g.Dispose();

@@ -232,7 +232,7 @@ namespace LanguageEditor
             add('Á');
             add('Ä');
             add('É');
-            add('í');
+            add('Í');
             add('Ó');
             add('Ö');
             add('Ú');
@@ -334,8 +334,8 @@ namespace LanguageEditor
                 // again into the real file.
                 StreamWriter buffer = new StreamWriter(save.FileName + "_");
                 file.WriteLine("// Font: " + aFont.Name.ToString() + " " + aFont.Size);
-                // Font smoothing is switched off for the scratch pass; the saved setting is
-                // restored afterwards.
+                // Font smoothing is switched off for both passes, so that they render the same
+                // glyphs; the saved setting is restored afterwards.
                 Int32 d = Character.GetFontSmoothing();
                 Character.SetFontSmoothing(0);
                 // The running offset starts at 0, so bpt entries are offsets relative to pBitmaps,
@@ -361,7 +361,6 @@ namespace LanguageEditor
                 file.WriteLine();
                 file.WriteLine();
                 
-                Character.SetFontSmoothing(d);
                 // Closed before File.Delete, because the open writer holds the file.
                 buffer.Close();
                 // This pass puts the bitmap bytes into the real file. The table entries it sets
@@ -373,6 +372,7 @@ namespace LanguageEditor
                 BitmapsLength = writeBPT16(BitmapsLength, file);
                 BitmapsLength = writeBPT17(BitmapsLength, file);
                 BitmapsLength = writeBPT18(BitmapsLength, file);
+                Character.SetFontSmoothing(d);
                 
                 file.Close();
                 File.Delete(save.FileName + "_");
@@ -896,11 +896,11 @@ namespace LanguageEditor
 
         /// <summary>
         /// Rebuilds aFont from the serialized name and size as a regular face, reading the size in
-        /// pixels.
+        /// points, the unit AFont stores.
         /// </summary>
         internal void InitializeFont()
         {
-            aFont = new Font(fontname, fontsize, FontStyle.Regular, GraphicsUnit.Pixel);
+            aFont = new Font(fontname, fontsize, FontStyle.Regular, GraphicsUnit.Point);
         }
 
     }

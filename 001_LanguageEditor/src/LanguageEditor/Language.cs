@@ -236,8 +236,14 @@ namespace LanguageEditor
             XmlSerializer mySerializer = new XmlSerializer(typeof(Language));
             // The file name comes from englishName, and an existing file is overwritten.
             myStream = new FileStream(path + "\\" + obj.englishName + ".xml", FileMode.Create);
-            mySerializer.Serialize(myStream, obj);
-            myStream.Close();
+            try
+            {
+                mySerializer.Serialize(myStream, obj);
+            }
+            finally
+            {
+                myStream.Close();
+            }
             if (obj.charset.valid)
                 obj.charset.Chars.Insert(0, new Character());
             obj.modified = false;
