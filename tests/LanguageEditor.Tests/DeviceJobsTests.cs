@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -55,6 +57,52 @@ namespace LanguageEditor.Tests
         }
 
         [Fact]
+        public void SearchLeavesNoPortOpen()
+        {
+            // A cable adapter with no gauge behind it: a pty pair of its own, nothing on the far side.
+            string silent = Path.Combine(Path.GetDirectoryName(Log), "silent");
+            string bus = Path.Combine(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH"), "LocalMachine/system/currentcontrolset/enum/ftdibus");
+            string key = "VID_0403+PID_E690+SILENT";
+            string parameters = Path.Combine(bus, key.ToLower(), "0000", "device parameters");
+            Process socat = Process.Start("socat", "pty,raw,echo=0,link=" + silent + " pty,raw,echo=0,link=" + silent + "-dev");
+            Directory.CreateDirectory(Path.Combine(bus, key));
+            Directory.CreateDirectory(parameters);
+            File.WriteAllText(Path.Combine(parameters, "values.xml"), "<values>\n<value name=\"PortName\"\ntype=\"string\">" + silent + "</value>\n</values>\n");
+            try
+            {
+                for (int i = 0; i < 50 && !File.Exists(silent); i++)
+                    Thread.Sleep(100);
+                Ui.Run(new[] { "-nosave" }, form =>
+                {
+                    form.searchMenuItem.PerformClick();
+                    Assert.Equal(3, form.gaugeMenuItem.DropDownItems.Count);
+                    Assert.All(QNCommPort.comportlist, p => Assert.False(p.Serport.IsOpen));
+
+                    SearchGaugeForm dialog = null;
+                    System.Windows.Forms.Timer cancel = new System.Windows.Forms.Timer();
+                    cancel.Interval = 20;
+                    cancel.Tick += (s, e) =>
+                    {
+                        dialog = dialog ?? Application.OpenForms.OfType<SearchGaugeForm>().FirstOrDefault();
+                        if (dialog != null && !dialog.IsDisposed)
+                            dialog.cancelButton.PerformClick();
+                    };
+                    cancel.Start();
+                    form.searchMenuItem.PerformClick();
+                    cancel.Stop();
+                    Assert.True(dialog.IsDisposed);
+                    Assert.All(QNCommPort.comportlist, p => Assert.False(p.Serport.IsOpen));
+                });
+            }
+            finally
+            {
+                socat.Kill();
+                Directory.Delete(Path.Combine(bus, key));
+                Directory.Delete(Path.Combine(bus, key.ToLower()), true);
+            }
+        }
+
+        [Fact]
         public void SearchWithoutAdapterSaysSo()
         {
             string ftdibus = Path.Combine(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH"), "LocalMachine/system/currentcontrolset/enum/ftdibus");
@@ -97,6 +145,10 @@ namespace LanguageEditor.Tests
                 List<byte> changed = new List<byte> { (byte)(record[1] + 1) };
                 gauge.SerPort.writeFlash(gauge.Serial, strings + 9, changed);
                 Assert.Equal(0u, gauge.verifyStrings(strings, russian.StatementList, new DownloadStatusForm()));
+
+                Gauge silent = new Gauge(gauge.SerPort);
+                silent.Serial = new SerialNumber(1, 2, 3);
+                Assert.Equal(0u, silent.getNextStringtablePointer(strings));
             });
         }
 
@@ -129,7 +181,11 @@ namespace LanguageEditor.Tests
                 Assert.Equal(1, gauge.getDatarate());
                 form.filterMenuItem.PerformClick();
                 Assert.Empty(Ui.Messages);
-            }, "4", "9", "1");
+
+                gauge = SearchAndPick(form, 2);
+                form.datarateMenuItem.PerformClick();
+                Assert.Equal(19200, gauge.SerPort.Serport.BaudRate);
+            }, "4", "9", "1", "0x08");
             string log = File.ReadAllText(Log);
             Assert.Contains("dongle 205107 contrast 9", log);
             Assert.Contains("dongle 205107 lock 1", log);

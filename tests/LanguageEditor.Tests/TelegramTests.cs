@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using QNCommunication;
 using Xunit;
 
@@ -22,6 +23,13 @@ namespace LanguageEditor.Tests
             Assert.Equal(new byte[] { 3, 21, 2 }, telegrams[0].GetData());
             Assert.Equal(new SerialNumber(0x12, 0x05, 0x07), telegrams[1].Serial);
             Assert.Null(new QNDonglePort("/dev/null").getTelegrams(new List<byte> { 0xAA, 0, 1, 2, 3, 0x59, 0, 0x60 }));
+
+            // A frame without data is stepped over and holds empty data.
+            Task<List<Telegram>> parse = Task.Run(() => new QNDonglePort("/dev/null").getTelegrams(
+                new List<byte> { 0xAA, 0, 0x12, 0x05, 0x07, 0x59, 0x00, 0x77, 0xAA, 0, 0x12, 0x05, 0x07, 0xEE, 0x01, 0x0C }));
+            Assert.True(parse.Wait(5000), "getTelegrams did not end");
+            Assert.Equal(new byte[] { 0x59, 0xEE }, parse.Result.ConvertAll(t => t.Command).ToArray());
+            Assert.Empty(parse.Result[0].GetData());
         }
 
         [Fact]

@@ -197,7 +197,8 @@ namespace QNCommunication
         /// <summary>
         /// Reads the first table entry, which points at the record written last, then skips that
         /// record's length byte plus its length. For a table from downloadStrings this gives the
-        /// address downloadStrings returned, e.g. 109 + 1 + length of statement 0.
+        /// address downloadStrings returned, e.g. 109 + 1 + length of statement 0. A failed read
+        /// returns 0.
         /// </summary>
         public uint getNextStringtablePointer(uint startadress)
         {
@@ -205,9 +206,13 @@ namespace QNCommunication
 
             uint readAdress = startadress; //Speicheradresse, bei der mit dem Lesen begonnen wird
             readList = serPort.readFlash(this, startadress, 2);
+            if (readList.Count < 2)
+                return 0;
             uint nextOfs = readList[0] * 256u + readList[1];
             readAdress += nextOfs;
             readList = serPort.readFlash(this, readAdress, 1);
+            if (readList.Count < 1)
+                return 0;
             readAdress += readList[0] + 1u;
             return readAdress;
 
@@ -234,7 +239,8 @@ namespace QNCommunication
             dsf.charLabel.Visible=true;
             readList.Add(0x00);
             readList.Add(0x00);
-            serPort.writeFlash(serial, writeAdress, readList); //Terminator ganz oben im Charsets schreiben
+            if (!serPort.writeFlash(serial, writeAdress, readList)) //Terminator ganz oben im Charsets schreiben
+                return 0;
 
             //alle Chars bis auf Zeichen 0 in Flash schreiben (Zeichen 0 ist Space (Ascii 0x20)
             for (int i = cs.Chars.Count - 1; i > 0; i--)

@@ -232,9 +232,9 @@ namespace QNCommunication
             {
                 if ((wert & 0x1c) == 0x10)
                     serport.BaudRate = 57600;
-                else if ((wert & 0x1c) == 0x80)
+                else if ((wert & 0x1c) == 0x08)
                     serport.BaudRate = 19200;
-                else if ((wert & 0x1c) == 0x40)
+                else if ((wert & 0x1c) == 0x04)
                     serport.BaudRate = 9600;
                 else
                     serport.BaudRate = 2400;

@@ -57,17 +57,20 @@ namespace QNCommunication
                     {
                         ftdidetect = usbdevice.OpenSubKey(sn + "\\0000\\Device Parameters");
                         list.Add(new QNDonglePort(ftdidetect.GetValue("PortName").ToString()));
+                        ftdidetect.Close();
                     }
                     if (sn.StartsWith("VID_0403+PID_E690"))
                     {
                         ftdidetect = usbdevice.OpenSubKey(sn + "\\0000\\Device Parameters");
                         list.Add(new QNCablePort(ftdidetect.GetValue("PortName").ToString()));
+                        ftdidetect.Close();
                     }
                 }
             }
             catch(Exception getComPortsE)
             { 
             }
+            usbdevice.Close();
             comportlist = list;
             return list;
         }
@@ -266,31 +269,37 @@ namespace QNCommunication
             List<Byte> ret;
             bool success = true;
             StreamWriter SW = new StreamWriter(fileName,true);
-            SW.WriteLine(" Generated on " + DateTime.Now.ToString("g"));
-            SW.WriteLine(" Downloaded from " + g.ToString());
-            SW.WriteLine(" Start Address: 0x" + start.ToString("X"));
-            SW.WriteLine(" End Address:   0x" + end.ToString("X"));            
-            if(showAddressColumn)
-                SW.Write("Addr."+separator);
-            SW.WriteLine("" + "0x00" + separator + "0x01" + separator + "0x02" + separator + "0x03" + separator + "0x04" + separator + "0x05" + separator + "0x06" + separator + "0x07" + separator + "0x08" + separator + "0x09" + separator + "0x0a" + separator + "0x0b" + separator + "0x0c" + separator + "0x0d" + separator + "0x0e" + separator + "0x0f");
-            // Rows run from start up to and including end, so the last row may read past end.
-            for (uint i = start; i <= end; i += (uint)zeilenlaenge)
+            try
             {
-                ret = readFlash(g, i, zeilenlaenge);
-                if (ret != null)
+                SW.WriteLine(" Generated on " + DateTime.Now.ToString("g"));
+                SW.WriteLine(" Downloaded from " + g.ToString());
+                SW.WriteLine(" Start Address: 0x" + start.ToString("X"));
+                SW.WriteLine(" End Address:   0x" + end.ToString("X"));            
+                if(showAddressColumn)
+                    SW.Write("Addr."+separator);
+                SW.WriteLine("" + "0x00" + separator + "0x01" + separator + "0x02" + separator + "0x03" + separator + "0x04" + separator + "0x05" + separator + "0x06" + separator + "0x07" + separator + "0x08" + separator + "0x09" + separator + "0x0a" + separator + "0x0b" + separator + "0x0c" + separator + "0x0d" + separator + "0x0e" + separator + "0x0f");
+                // Rows run from start up to and including end, so the last row may read past end.
+                for (uint i = start; i <= end; i += (uint)zeilenlaenge)
                 {
-                    if (showAddressColumn)
-                        SW.Write("0x" + i.ToString("X6") + separator);
-                    for (int j = 0; j < ret.Count; j++)
-                        SW.Write("0x" + ret[j].ToString("X2") + separator);
-                    // Rows of 18 bytes get an extra column with the row number counted from
-                    // address 46464. Example: 46482 gives 0x0001.
-                    if (zeilenlaenge == 18)
-                        SW.Write("0x" + ((i - 46464) / 18).ToString("X4") + separator);
-                    SW.WriteLine();
+                    ret = readFlash(g, i, zeilenlaenge);
+                    if (ret != null)
+                    {
+                        if (showAddressColumn)
+                            SW.Write("0x" + i.ToString("X6") + separator);
+                        for (int j = 0; j < ret.Count; j++)
+                            SW.Write("0x" + ret[j].ToString("X2") + separator);
+                        // Rows of 18 bytes get an extra column with the row number counted from
+                        // address 46464. Example: 46482 gives 0x0001.
+                        if (zeilenlaenge == 18)
+                            SW.Write("0x" + ((i - 46464) / 18).ToString("X4") + separator);
+                        SW.WriteLine();
+                    }
                 }
             }
-            SW.Close();
+            finally
+            {
+                SW.Close();
+            }
             return success;
         }
         abstract public List<Byte> readWithChecksum(Gauge g, Byte command, List<Byte> parameter);

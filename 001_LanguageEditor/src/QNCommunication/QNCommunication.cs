@@ -61,7 +61,8 @@ namespace QNCommunication
                         Application.DoEvents();
                         if (dS.cancelled)
                         {
-                            dS.Hide();
+                            p.Serport.Close();
+                            dS.Close();
                             // On cancel, the gauges found so far are returned.
                             return tmpGauges;
                         }
@@ -123,10 +124,10 @@ namespace QNCommunication
                 }
                 catch (Exception)
                 {
-
+                    p.Serport.Close();
                 }
             }
-            dS.Hide();
+            dS.Close();
             return tmpGauges;
         }
     }

@@ -116,7 +116,7 @@ namespace QNCommunication
                     sendPreamble();
                 }
             }
-            while (!erfolgreich && counter <= 5);
+            while (!erfolgreich && counter < 5);
 
             return erfolgreich;
         }
@@ -176,7 +176,7 @@ namespace QNCommunication
                     {
                         Telegram a = new Telegram(bytelist, index);
                         liste.Add(a);
-                        index += bytelist[index + 1];
+                        index += bytelist[index + 1] + 8;
                     }
                     else
                         index++;

@@ -71,10 +71,10 @@ namespace QNCommunication
                     {
                         Command = bytelist[index + 5];
                         Serial = new SerialNumber(bytelist[index + 2], bytelist[index + 3], bytelist[index + 4]);
-                        // With zero length, data stays null, so GetData throws.
+                        // With zero length, data stays empty.
+                        data = new List<byte>();
                         if (bytelist[index + 1] > 0)
                         {
-                            data = new List<byte>();
                             for (int i = 0; i < bytelist[index + 1]; i++)
                             {
                                 data.Add(bytelist[index + 6+ i]);
