@@ -149,6 +149,7 @@ namespace LanguageEditor.Tests
                 Gauge silent = new Gauge(gauge.SerPort);
                 silent.Serial = new SerialNumber(1, 2, 3);
                 Assert.Equal(0u, silent.getNextStringtablePointer(strings));
+                Assert.Equal(0, silent.getLanguage());
             });
         }
 

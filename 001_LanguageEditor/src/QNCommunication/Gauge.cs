@@ -106,7 +106,7 @@ namespace QNCommunication
             // Value is byte 1 of the reply. A failed read also returns 0, so 0 cannot be told
             // apart from a failure.
             List<byte> data = SerPort.readWithChecksum(this, 89, null);
-            if (data != null)
+            if (data != null && data.Count > 1)
                 return data[1];
             else
                 return 0;
@@ -119,7 +119,7 @@ namespace QNCommunication
         {
             // Same as getLanguage: byte 1 of the reply, 0 on a failed read.
             List<byte> data = SerPort.readWithChecksum(this, 161, null);
-            if (data != null)
+            if (data != null && data.Count > 1)
                 return data[1];
             else
                 return 0;
