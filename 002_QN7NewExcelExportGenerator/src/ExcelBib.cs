@@ -122,18 +122,18 @@ namespace QN7_NewExcelExportGenerator
                 cells[3] = new System.Object[measurecount, 1];
                 // get_Value on a multi-cell range returns a 1-based two-dimensional array, hence
                 // GetValue(i, 1) with i from 1 to measurecount. The arrays created just above are
-                // replaced here. With measurecount 1 the range is a single cell and the cast to
-                // Array fails.
-                cells[0] = (System.Array)ws.Range["A5:A" + (measurecount + 4).ToString()].get_Value();
-                cells[1] = (System.Array)ws.Range["B5:B" + (measurecount + 4).ToString()].get_Value();
-                cells[2] = (System.Array)ws.Range["C5:C" + (measurecount + 4).ToString()].get_Value();
-                cells[3] = (System.Array)ws.Range["D5:D" + (measurecount + 4).ToString()].get_Value();
+                // replaced here. The range spans at least two rows, since a single cell gives no
+                // array.
+                cells[0] = (System.Array)ws.Range["A5:A" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
+                cells[1] = (System.Array)ws.Range["B5:B" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
+                cells[2] = (System.Array)ws.Range["C5:C" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
+                cells[3] = (System.Array)ws.Range["D5:D" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
 
                 for (int i = 1; i <= measurecount; i++) {
                     cellsData[i - 1, 0] = cells[0].GetValue(i, 1);
                     cellsData[i - 1, 1] = cells[1].GetValue(i, 1);
                     // empirisch, aber es scheint alles ^^    
-                    if (cellsData[i - 1, 1].ToString().Length > 2) {
+                    if (Convert.ToString(cellsData[i - 1, 1]).Length > 2) {
                         cellsData[i - 1, 2] = cells[3].GetValue(i, 1);
                     } else {
                         cellsData[i - 1, 2] = cells[2].GetValue(i, 1);
@@ -146,10 +146,10 @@ namespace QN7_NewExcelExportGenerator
                 cells[1] = new System.Object[measurecount, 1];
                 cells[2] = new System.Object[measurecount, 1];
                 cells[3] = new System.Object[measurecount, 1];
-                cells[0] = (System.Array)ws.Range["A5:A" + (measurecount + 4).ToString()].get_Value();
-                cells[1] = (System.Array)ws.Range["B5:B" + (measurecount + 4).ToString()].get_Value();
-                cells[2] = (System.Array)ws.Range["C5:C" + (measurecount + 4).ToString()].get_Value();
-                cells[3] = (System.Array)ws.Range["D5:D" + (measurecount + 4).ToString()].get_Value();
+                cells[0] = (System.Array)ws.Range["A5:A" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
+                cells[1] = (System.Array)ws.Range["B5:B" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
+                cells[2] = (System.Array)ws.Range["C5:C" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
+                cells[3] = (System.Array)ws.Range["D5:D" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
                 for (int i = 1; i <= measurecount; i++) {
                     cellsData[i - 1, 0] = cells[0].GetValue(i, 1);
                     cellsData[i - 1, 1] = cells[1].GetValue(i, 1);
@@ -327,9 +327,10 @@ namespace QN7_NewExcelExportGenerator
 
         public bool closeExcelProgsAndSave()
         {
+            bool saved = true;
             try {
-                // Saved in the Excel 5 format; a failing save is swallowed, and the method still
-                // closes both Excel instances and returns true.
+                // Saved in the Excel 5 format; the method closes both Excel instances either way
+                // and returns false when the save failed.
                 wbNew.SaveAs(destinationFile, Excel.XlFileFormat.xlExcel5
                                             , System.Reflection.Missing.Value, System.Reflection.Missing.Value
                                             , System.Reflection.Missing.Value, System.Reflection.Missing.Value
@@ -339,14 +340,14 @@ namespace QN7_NewExcelExportGenerator
                                             , System.Reflection.Missing.Value);
 
             } catch (Exception) {
+                saved = false;
             }
             closeExcelProg();
-            return true;
+            return saved;
         }
 
         /// <summary>
-        /// Closes the source workbook without saving and quits both Excel instances; the new
-        /// workbook is not closed explicitly, only its application is quit. Safe to call twice
+        /// Closes both workbooks without saving and quits both Excel instances. Safe to call twice
         /// because each reference is nulled after use.
         /// </summary>
         public void closeExcelProg()
@@ -363,7 +364,10 @@ namespace QN7_NewExcelExportGenerator
                 excelSource = null;
             }
 
-            wbNew = null;
+            if (wbNew != null) {
+                wbNew.Close(false, null, null);
+                wbNew = null;
+            }
             if (excelDestination != null) {
                 excelDestination.Quit();
                 excelDestination = null;

@@ -44,7 +44,11 @@ namespace QN7_NewExcelExportGenerator
                 excel.readExcelData();
                 excel.createNewExcelFile(Path.GetFullPath(args[1]));
                 excel.placeMeasureTab(rowsPerPage);
-                excel.closeExcelProgsAndSave();
+                if (!excel.closeExcelProgsAndSave())
+                {
+                    Console.Error.WriteLine("cannot write " + args[1]);
+                    return 1;
+                }
                 return 0;
             }
             finally

@@ -22,8 +22,8 @@ namespace QN7.Tests
         }
 
         // A QN7 sheet: title in A1, count in H2, headers in row 3, limit headers in C4/D4 (combi), values from row 5
-        // (value emptyA without its first column).
-        private string Qn7(int? count, bool combi = false, int emptyA = 0)
+        // (value emptyA without its first column, value emptyB without its second).
+        private string Qn7(int? count, bool combi = false, int emptyA = 0, int emptyB = 0)
         {
             IWorkbook qn7 = new XSSFWorkbook();
             ISheet s = qn7.CreateSheet("Messung");
@@ -45,7 +45,8 @@ namespace QN7.Tests
                 row = s.CreateRow(3 + i);
                 if (i != emptyA)
                     row.CreateCell(0).SetCellValue(i);
-                row.CreateCell(1).SetCellValue("ok");
+                if (i != emptyB)
+                    row.CreateCell(1).SetCellValue("ok");
                 row.CreateCell(2).SetCellValue(i + 0.5);
                 row.CreateCell(3).SetCellValue(-i);
             }
@@ -150,6 +151,13 @@ namespace QN7.Tests
             Assert.Null(Value("A5"));
             Assert.Null(Value("B5"));
             Assert.Null(Value("A6"));
+
+            // An empty second column does not end it.
+            Assert.Equal(0, Run(Qn7(10, false, 0, 4)));
+            ReadResult();
+            Assert.Null(Value("B5"));
+            Assert.Equal(4.5, Value("C5"));
+            Assert.Equal(10.0, Value("A11"));
         }
 
         [Fact]
@@ -157,6 +165,7 @@ namespace QN7.Tests
         {
             Assert.NotEqual(0, Run(Path.Combine(dir, "none.xlsx")));
             Assert.False(File.Exists(Path.Combine(dir, "new.xls")));
+            Assert.NotEqual(0, Program.Main(new[] { Qn7(10), Path.Combine(dir, "none", "new.xls") }));
         }
 
         [Fact]
