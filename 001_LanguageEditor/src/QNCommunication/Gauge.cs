@@ -80,7 +80,7 @@ namespace QNCommunication
         {
             List<byte> data = new List<byte>();
             Telegram tele = new Telegram(serial);
-            tele.Command = 90;
+            tele.Command = QNCommunication.QNC_SETLANGUAGE;
             data.Add(language);
             tele.Data = data;
             return sendTelegram(tele);
@@ -91,7 +91,7 @@ namespace QNCommunication
         {
             List<byte> data = new List<byte>();
             Telegram tele = new Telegram(serial);
-            tele.Command = 166;
+            tele.Command = QNCommunication.QNC_SETCONTRAST;
             data.Add(Contrast);
             tele.Data = data;
             return sendTelegram(tele);
@@ -105,7 +105,7 @@ namespace QNCommunication
         {
             // Value is byte 1 of the reply. A failed read also returns 0, so 0 cannot be told
             // apart from a failure.
-            List<byte> data = SerPort.readWithChecksum(this, 89, null);
+            List<byte> data = SerPort.readWithChecksum(this, QNCommunication.QNC_GETLANGUAGE, null);
             if (data != null && data.Count > 1)
                 return data[1];
             else
@@ -118,7 +118,7 @@ namespace QNCommunication
         public byte getDatarate()
         {
             // Same as getLanguage: byte 1 of the reply, 0 on a failed read.
-            List<byte> data = SerPort.readWithChecksum(this, 161, null);
+            List<byte> data = SerPort.readWithChecksum(this, QNCommunication.QNC_GETDATARATE, null);
             if (data != null && data.Count > 1)
                 return data[1];
             else
@@ -152,7 +152,7 @@ namespace QNCommunication
                 data.Add((byte)0);
             Telegram tele = new Telegram(serial);
             tele.Data = data;
-            tele.Command = 229;
+            tele.Command = QNCommunication.QNC_LOCKDISPLAY;
             return sendTelegram(tele);
         }
         /// <summary>

@@ -36,7 +36,7 @@ namespace QNCommunication
             
             // Stale bytes would be taken for answers to the broadcast.
             serport.DiscardInBuffer();
-            writeWithChecksum(new SerialNumber(0, 0, 0), 0xBA, null); // send broadcast
+            writeWithChecksum(new SerialNumber(0, 0, 0), QNCommunication.QNC_GETPROBESN, null); // send broadcast
             DateTime d = DateTime.Now;
             d = d.AddMilliseconds(3000);
             try 
@@ -63,7 +63,7 @@ namespace QNCommunication
             Byte[] bytearray;
             UInt32 length;
             int tries = 0;
-            if (command == 0xEE)
+            if (command == QNCommunication.QNC_ACK)
                 tries = 4; 
             if (data != null)
                 length = (uint)(data.Count + 5);
@@ -72,7 +72,7 @@ namespace QNCommunication
             bytearray = new byte[(uint)length];
 
             // With null data the length byte stays 0 from the array initialisation.
-            bytearray[0] = 0xAA;
+            bytearray[0] = QNCommunication.ECHO;
 
             bytearray[2] = (Byte)command;
             if (data != null)
@@ -192,7 +192,7 @@ namespace QNCommunication
             int received = 0;
             // For a flash read, parameter[3] is the byte count. The answer is length, command,
             // data and two checksum bytes, so reading can stop as soon as it is complete.
-            if (command == 0xE4)
+            if (command == QNCommunication.QNC_READXFLASH)
                 answerlength = parameter[3] + 4;
             
             writeWithChecksum(g.Serial, command, parameter);
@@ -228,7 +228,7 @@ namespace QNCommunication
         {
             List<Byte> parameter = new List<byte>();
             parameter.Add((byte)((wert) & 0x1c));
-            if (writeWithChecksum(new SerialNumber(0, 0, 0), 0xA2, parameter))
+            if (writeWithChecksum(new SerialNumber(0, 0, 0), QNCommunication.QNC_SETDATARATE, parameter))
             {
                 if ((wert & 0x1c) == 0x10)
                     serport.BaudRate = 57600;

@@ -88,7 +88,7 @@ namespace QNCommunication
                 serport.Open();            
             for (i = 0; i < 5; i++)
             {
-                byte[] writeb = {0xAA}, readb;
+                byte[] writeb = {QNCommunication.ECHO}, readb;
                 // readb is the same array as writeb. It is cleared before reading so the byte just
                 // sent cannot pass as the echo.
                 readb = writeb;
@@ -100,7 +100,7 @@ namespace QNCommunication
                         readb[0] = 0;
                         howmanyreceived = 1;
                         serport.Read(readb, 0, howmanyreceived);
-                        if (howmanyreceived > 0 && readb[0] == 0xAA)
+                        if (howmanyreceived > 0 && readb[0] == QNCommunication.ECHO)
                         {
                             result = true;
                             return result;
@@ -159,7 +159,7 @@ namespace QNCommunication
         {                                                
                 List<Byte> answer;                
                 answer = readNBytes(this.Serport, 16);
-                writeWithChecksum(new SerialNumber(answer[2], answer[3], answer[4]), 0xEE, null);                
+                writeWithChecksum(new SerialNumber(answer[2], answer[3], answer[4]), QNCommunication.QNC_ACK, null);                
                 return answer;
         }
         /// <summary>
@@ -173,7 +173,7 @@ namespace QNCommunication
                 parameters.Add((Byte)0x00);
             else
                 parameters.Add((Byte)0x01);
-            if (writeWithChecksum(new SerialNumber(0xff, 0xff, 0xff), 0xA0, parameters))
+            if (writeWithChecksum(new SerialNumber(0xff, 0xff, 0xff), QNCommunication.QNC_SETSNFILTER, parameters))
             {
                 return true;
             }
@@ -202,7 +202,7 @@ namespace QNCommunication
                 parameter.Insert(0, (Byte) (((adress + i) & 0xFF0000) >> 16));
                 parameter.Insert(1, (Byte)(((adress + i) & 0x00FF00) >> 8));
                 parameter.Insert(2, (Byte)((adress + i) & 0x0000FF));
-                if (!writeWithChecksum(serno, 0xE3, parameter)) // WriteFlash
+                if (!writeWithChecksum(serno, QNCommunication.QNC_WRITEXFLASH, parameter)) // WriteFlash
                 {
                     return false;
                 }
@@ -237,7 +237,7 @@ namespace QNCommunication
                 int retries = 3;
                 do
                 {
-                    ret = readWithChecksum(g, 0xe4, parameter);   
+                    ret = readWithChecksum(g, QNCommunication.QNC_READXFLASH, parameter);   
                     if (ret == null)
                         retries--;
                 } while (ret == null && retries > 0);

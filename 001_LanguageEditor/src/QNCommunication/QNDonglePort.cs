@@ -37,7 +37,7 @@ namespace QNCommunication
             int counter = 0;
 
             // Counter starts at 4, so 0xEE gets a single try before the error dialog.
-            if (command == 0xEE)
+            if (command == QNCommunication.QNC_ACK)
                 counter = 4;
 
             if (data != null)
@@ -133,7 +133,7 @@ namespace QNCommunication
             {
                 // Drops stale input so that only replies to this broadcast are collected.
                 serport.DiscardInBuffer();
-                writeWithChecksum(new SerialNumber(0, 0, 0), 0xB0, null);
+                writeWithChecksum(new SerialNumber(0, 0, 0), QNCommunication.QNC_READGAUGEINFO, null);
                 DateTime d1 = DateTime.Now;
                 d1 = d1.AddMilliseconds(3000);
                 try
@@ -163,7 +163,7 @@ namespace QNCommunication
             while (index < bytelist.Count && index >= 0)
             {
                 // IndexOf returns -1 when no 0xAA remains, which ends the loop.
-                index = bytelist.IndexOf(0xAA, index);
+                index = bytelist.IndexOf(QNCommunication.ECHO, index);
                 if (index >= 0 && index < bytelist.Count - 5 && (index + bytelist[index + 1] + 8) <= bytelist.Count)
                 {
                     //es ist ein Telegram
@@ -219,7 +219,7 @@ namespace QNCommunication
                 int b;
                 int antwortlaenge;
                 int anzahlzuversenden = serport.ReadByte();
-                if (anzahlzuversenden == 0xAA)
+                if (anzahlzuversenden == QNCommunication.ECHO)
                 {
                     //es ist einTelegram 
                     antwortlaenge = serport.ReadByte();
@@ -265,7 +265,7 @@ namespace QNCommunication
                 b.Add(1);
             else
                 b.Add(0);
-            if (writeWithChecksum(new SerialNumber(0xFF, 0xFF, 0xFF), 0xA2, b))
+            if (writeWithChecksum(new SerialNumber(0xFF, 0xFF, 0xFF), QNCommunication.QNC_SETDATARATE, b))
                 return true;
             else
                 return false;
