@@ -116,14 +116,9 @@ namespace QN7_NewExcelExportGenerator
 
             if (mode) {
                 Array[] cells = new Array[4];
-                cells[0] = new System.Object[measurecount, 1];
-                cells[1] = new System.Object[measurecount, 1];
-                cells[2] = new System.Object[measurecount, 1];
-                cells[3] = new System.Object[measurecount, 1];
                 // get_Value on a multi-cell range returns a 1-based two-dimensional array, hence
-                // GetValue(i, 1) with i from 1 to measurecount. The arrays created just above are
-                // replaced here. The range spans at least two rows, since a single cell gives no
-                // array.
+                // GetValue(i, 1) with i from 1 to measurecount. The range spans at least two rows,
+                // since a single cell gives no array.
                 cells[0] = (System.Array)ws.Range["A5:A" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
                 cells[1] = (System.Array)ws.Range["B5:B" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
                 cells[2] = (System.Array)ws.Range["C5:C" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
@@ -142,10 +137,6 @@ namespace QN7_NewExcelExportGenerator
 
             } else { // not mode
                 Array[] cells = new Array[4];
-                cells[0] = new System.Object[measurecount, 1];
-                cells[1] = new System.Object[measurecount, 1];
-                cells[2] = new System.Object[measurecount, 1];
-                cells[3] = new System.Object[measurecount, 1];
                 cells[0] = (System.Array)ws.Range["A5:A" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
                 cells[1] = (System.Array)ws.Range["B5:B" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
                 cells[2] = (System.Array)ws.Range["C5:C" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();

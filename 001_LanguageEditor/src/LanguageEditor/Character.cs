@@ -139,8 +139,7 @@ namespace LanguageEditor
             b1 = new Bitmap(req_size.Width, req_size.Height );
             b1.SetResolution(72, 72);
             g1 = Graphics.FromImage(b1);
-            TextRenderer.DrawText(g1, ch.ToString(), aFont, new Point(0,0), Color.Black, TextFormatFlags.NoPrefix | TextFormatFlags.NoPadding);
-            this.bm = b1;
+            TextRenderer.DrawText(g1, ch, aFont, new Point(0,0), Color.Black, TextFormatFlags.NoPrefix | TextFormatFlags.NoPadding);
 
             #region cropping
             bm = CropWidth(b1);

@@ -333,7 +333,7 @@ namespace LanguageEditor
                 // scratch file to fill the bpt tables and total BitmapsLength, and then written
                 // again into the real file.
                 StreamWriter buffer = new StreamWriter(save.FileName + "_");
-                file.WriteLine("// Font: " + aFont.Name.ToString() + " " + aFont.Size);
+                file.WriteLine("// Font: " + aFont.Name + " " + aFont.Size);
                 // Font smoothing is switched off for both passes, so that they render the same
                 // glyphs; the saved setting is restored afterwards.
                 Int32 d = Character.GetFontSmoothing();
@@ -348,12 +348,12 @@ namespace LanguageEditor
                 BitmapsLength = writeBPT17(BitmapsLength, buffer);
                 BitmapsLength = writeBPT18(BitmapsLength, buffer);
                 
-                writePointer(file, (Int32)LookUpTablesOffset);
+                writePointer(file, LookUpTablesOffset);
                 file.WriteLine(" /* pBPT */");
-                writePointer(file, (Int32)BitmapsOffset);
+                writePointer(file, BitmapsOffset);
                 file.WriteLine(" /* pBitmaps */");
                 // CharsetSize is the end of the last bitmap: 1641 plus the total bitmap bytes.
-                writePointer(file, (Int32)(BitmapsOffset + BitmapsLength));
+                writePointer(file, BitmapsOffset + BitmapsLength);
                 file.WriteLine(" /* CharsetSize */");
                 file.WriteLine();
                 // Must follow the scratch pass, since it reads the bpt tables that pass filled in.
@@ -557,32 +557,27 @@ namespace LanguageEditor
 
         private int writeBPT18(int bitmapoffset, StreamWriter f)
         {
-            bitmapoffset = writeBPT(bpt18, bitmapoffset, f, 18);
-            return bitmapoffset;
+            return writeBPT(bpt18, bitmapoffset, f, 18);
         }
 
         private int writeBPT17(int bitmapoffset, StreamWriter f)
         {
-            bitmapoffset = writeBPT(bpt17, bitmapoffset, f, 17);
-            return bitmapoffset;
+            return writeBPT(bpt17, bitmapoffset, f, 17);
         }
 
         private int writeBPT16(int bitmapoffset, StreamWriter f)
         {
-            bitmapoffset = writeBPT(bpt16, bitmapoffset, f, 16);
-            return bitmapoffset;
+            return writeBPT(bpt16, bitmapoffset, f, 16);
         }
 
         private int writeBPT5(int bitmapoffset, StreamWriter f)
         {
-            bitmapoffset = writeBPT(bpt5, bitmapoffset, f, 5);
-            return bitmapoffset;
+            return writeBPT(bpt5, bitmapoffset, f, 5);
         }
 
         private int writeBPT3(int bitmapoffset, StreamWriter f)
         {
-            bitmapoffset = writeBPT(bpt3, bitmapoffset, f, 3);
-            return bitmapoffset;
+            return writeBPT(bpt3, bitmapoffset, f, 3);
         }
         /// <summary>
         /// Page 2 covers U+0080 to U+00BF. Entries 0 to 29 hold device symbols instead, and of the

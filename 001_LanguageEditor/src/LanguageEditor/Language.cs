@@ -33,8 +33,8 @@ namespace LanguageEditor
 
         public Language(string engName, string natName)
         {
-            englishName = (String)engName.Clone();
-            nativeName = (String)natName.Clone();
+            englishName = engName;
+            nativeName = natName;
             status = LanguageStatus.StatusNew;
             StatementList = new List<Statement>();
             charset = new Charset();
@@ -108,23 +108,23 @@ namespace LanguageEditor
                 clist.Clear();
                 generateStatus state = generateStatus.Start;
                 s = "";
-                foreach (char car in stat.native.ToCharArray())
+                foreach (char car in stat.native)
                 {
                     // One character in 0x600–0x6FF marks the whole statement, which changes how
                     // its indices are stored below.
-                    if (car >= (char)0x600 && car <= (char)0x6ff)
+                    if (car >= 0x600 && car <= 0x6ff)
                     {
                         unifier = true;
                     }
                 }
-                int len = stat.native.ToCharArray().Length;
+                int len = stat.native.Length;
                 for (int i = 0; i < len; i++)
                 {
-                    char car = stat.native.ToCharArray()[i];
+                    char car = stat.native[i];
                     // Consecutive characters in this range gather into one string and become a
                     // single charset entry when the run ends. After the first run s is null, and
                     // appending to null starts from an empty string.
-                    if (car >= (char)0x600 && car <= (char)0x6ff)
+                    if (car >= 0x600 && car <= 0x6ff)
                     {
                         s += car;
                         state = generateStatus.Further;

@@ -8,7 +8,7 @@ namespace QNCommunication
 {
     class Gauge
     {
-        internal const byte GT_4500 = (byte)3;
+        internal const byte GT_4500 = 3;
         private SerialNumber serial;
         private uint softwareVersion;
         private uint hardwareVersion;
@@ -147,9 +147,9 @@ namespace QNCommunication
             List<byte> data = new List<byte>();
             // The device receives 1 to lock and 0 to unlock.
             if (on)
-                data.Add((byte)1);
+                data.Add(1);
             else
-                data.Add((byte)0);
+                data.Add(0);
             Telegram tele = new Telegram(serial);
             tele.Data = data;
             tele.Command = QNCommunication.QNC_LOCKDISPLAY;
@@ -245,7 +245,7 @@ namespace QNCommunication
             //alle Chars bis auf Zeichen 0 in Flash schreiben (Zeichen 0 ist Space (Ascii 0x20)
             for (int i = cs.Chars.Count - 1; i > 0; i--)
             {
-                dsf.entryLabel.Text=cs.Chars[i].Ch.ToString();
+                dsf.entryLabel.Text=cs.Chars[i].Ch;
                 // Keeps the status window painting and lets its cancel button set dsf.cancelled
                 // before the next entry is written.
                 Application.DoEvents();
@@ -285,8 +285,8 @@ namespace QNCommunication
 
             dsf.stringLabel.Visible = true;
             dsf.charLabel.Visible = false;
-            readList.Add((byte)0x00);
-            readList.Add((byte)0x00);
+            readList.Add(0x00);
+            readList.Add(0x00);
 
             // Example: 2 statements at 100 use table 100..103. Statement 1 with 3 indices is
             // written at 104 as 4,a,b,c,0 and slot 102 gets 0x0004. Statement 0 follows at 109 and
@@ -303,7 +303,7 @@ namespace QNCommunication
                 writeList.Add((byte)(statementList[i].Indices.Count + 1));
 
                 writeList.AddRange(statementList[i].Indices);//alle indices dran haengen
-                writeList.Add((byte)(0x00));//0 Byte am Ende dran ( da werden spaeter wieder die Befehlnummern reingeschieben)
+                writeList.Add(0x00);//0 Byte am Ende dran ( da werden spaeter wieder die Befehlnummern reingeschieben)
 
                 readList[0] = (byte)(dataStartIndex / 256); //Relative Start Adresse im Stringtable
                 readList[1] = (byte)(dataStartIndex & 0xFF);
@@ -347,7 +347,7 @@ namespace QNCommunication
             //alle Chars bis auf Zeichen 0 im Flash prüfen (Zeichen 0 ist Space (Ascii 0x20)
             for (int i = cs.Chars.Count - 1; i > 0; i--)
             {
-                dsf.entryLabel.Text=cs.Chars[i].Ch.ToString();
+                dsf.entryLabel.Text=cs.Chars[i].Ch;
                 Application.DoEvents();
                 if (dsf.cancelled)
                     return 0;
@@ -356,7 +356,7 @@ namespace QNCommunication
                 readList[0] = (byte)(dataStartIndex / 256); //Relative dataStartAdress nach hinten schieben, wird verwendet um Ausgabeadresse f?r diesen Char zu ermitteln
                 readList[1] = (byte)(dataStartIndex & 0xFF);
 
-                dList = serPort.readFlash(this, writeAdress + dataStartIndex, (int)writeList.Count);
+                dList = serPort.readFlash(this, writeAdress + dataStartIndex, writeList.Count);
                 if (isuneqal(dList, writeList))
                 {
                     return 0;
@@ -410,8 +410,8 @@ namespace QNCommunication
 
             dsf.stringLabel.Visible = true;
             dsf.charLabel.Visible = false;
-            readList.Add((byte)0x00);
-            readList.Add((byte)0x00);
+            readList.Add(0x00);
+            readList.Add(0x00);
 
             for (int i = statementList.Count - 1; i >= 0; i--)
             {
@@ -425,16 +425,16 @@ namespace QNCommunication
                 writeList.Add((byte)(statementList[i].Indices.Count + 1));
 
                 writeList.AddRange(statementList[i].Indices);//alle indices dran haengen
-                writeList.Add((byte)(0x00));//0 Byte am Ende dran ( da werden spaeter wieder die Befehlnummern reingeschieben)
+                writeList.Add(0x00);//0 Byte am Ende dran ( da werden spaeter wieder die Befehlnummern reingeschieben)
 
                 readList[0] = (byte)(dataStartIndex / 256); //Relative Start Adresse im Stringtable
                 readList[1] = (byte)(dataStartIndex & 0xFF);
-                List<byte> dList = serPort.readFlash(this, writeAdress + dataStartIndex, (int)writeList.Count);
+                List<byte> dList = serPort.readFlash(this, writeAdress + dataStartIndex, writeList.Count);
                 if (isuneqal(dList, writeList))
                 {
                     return 0;
                 }
-                dList = serPort.readFlash(this, outputStringAdress, (int)readList.Count);
+                dList = serPort.readFlash(this, outputStringAdress, readList.Count);
                 if (isuneqal(dList, readList))
                 {
                     return 0;

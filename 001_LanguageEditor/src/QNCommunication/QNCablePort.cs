@@ -48,7 +48,7 @@ namespace QNCommunication
                     successive.Add(readByte[0]);                      
                 }
             }
-            catch (TimeoutException tex)
+            catch (TimeoutException)
             {}
             return successive;
         }
@@ -69,12 +69,12 @@ namespace QNCommunication
                 length = (uint)(data.Count + 5);
             else
                 length = 5;
-            bytearray = new byte[(uint)length];
+            bytearray = new byte[length];
 
             // With null data the length byte stays 0 from the array initialisation.
             bytearray[0] = QNCommunication.ECHO;
 
-            bytearray[2] = (Byte)command;
+            bytearray[2] = command;
             if (data != null)
                 if (data.Count > 0)
                 {
@@ -82,7 +82,7 @@ namespace QNCommunication
                     bytearray[1] = (Byte)data.Count;
                 }
                 else
-                    bytearray[1] = (Byte)0x00;
+                    bytearray[1] = 0x00;
             // The sum covers the length byte, the command and the data, and wraps at 16 bits.
             // Example: length 01, command A2, data 10 gives 0xB3, sent as 00 B3.
             UInt16 checksum = 0;
@@ -105,7 +105,7 @@ namespace QNCommunication
                     else
                         success = false;
                 }
-                catch (Exception writeE)
+                catch (Exception)
                 {
                     success = false;
                 }
@@ -207,7 +207,7 @@ namespace QNCommunication
                         successive.Add(readByte[0]);
                 }
             }
-            catch (TimeoutException tex)
+            catch (TimeoutException)
             {
             }
             tl = getTelegrams(successive);

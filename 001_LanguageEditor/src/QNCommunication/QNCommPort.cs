@@ -67,7 +67,7 @@ namespace QNCommunication
                     }
                 }
             }
-            catch(Exception getComPortsE)
+            catch(Exception)
             { 
             }
             usbdevice.Close();
@@ -82,7 +82,6 @@ namespace QNCommunication
         {
 
             int i;
-            bool result;
             int howmanyreceived, howmanytosend = 1;
             if (!serport.IsOpen)
                 serport.Open();            
@@ -102,12 +101,11 @@ namespace QNCommunication
                         serport.Read(readb, 0, howmanyreceived);
                         if (howmanyreceived > 0 && readb[0] == QNCommunication.ECHO)
                         {
-                            result = true;
-                            return result;
+                            return true;
                         }
                     }
                 }
-                catch (Exception spex)
+                catch (Exception)
                 {
                 }
             }
@@ -145,7 +143,7 @@ namespace QNCommunication
                 {
                     serport.ReadByte();
                 }
-                catch (Exception flushe)
+                catch (Exception)
                 {
                 }   
             }
@@ -170,9 +168,9 @@ namespace QNCommunication
         {
             List<Byte> parameters = new List<byte>();
             if (on)
-                parameters.Add((Byte)0x00);
+                parameters.Add(0x00);
             else
-                parameters.Add((Byte)0x01);
+                parameters.Add(0x01);
             if (writeWithChecksum(new SerialNumber(0xff, 0xff, 0xff), QNCommunication.QNC_SETSNFILTER, parameters))
             {
                 return true;
@@ -198,7 +196,7 @@ namespace QNCommunication
                     blocksize = 16;
                 else
                     blocksize = bytesToWrite;
-                parameter = data.GetRange((int)i, (int)blocksize);
+                parameter = data.GetRange(i, (int)blocksize);
                 parameter.Insert(0, (Byte) (((adress + i) & 0xFF0000) >> 16));
                 parameter.Insert(1, (Byte)(((adress + i) & 0x00FF00) >> 8));
                 parameter.Insert(2, (Byte)((adress + i) & 0x0000FF));
@@ -222,7 +220,6 @@ namespace QNCommunication
             List<Byte> ret;
             List<Byte> readdata = new List<byte>();
             List<Byte> parameter = new List<Byte>(4);
-            parameter.Capacity = 4;
             while (bytestoread > 0)
             {
                 if (bytestoread > 16)
@@ -277,7 +274,7 @@ namespace QNCommunication
                 SW.WriteLine(" End Address:   0x" + end.ToString("X"));            
                 if(showAddressColumn)
                     SW.Write("Addr."+separator);
-                SW.WriteLine("" + "0x00" + separator + "0x01" + separator + "0x02" + separator + "0x03" + separator + "0x04" + separator + "0x05" + separator + "0x06" + separator + "0x07" + separator + "0x08" + separator + "0x09" + separator + "0x0a" + separator + "0x0b" + separator + "0x0c" + separator + "0x0d" + separator + "0x0e" + separator + "0x0f");
+                SW.WriteLine("0x00" + separator + "0x01" + separator + "0x02" + separator + "0x03" + separator + "0x04" + separator + "0x05" + separator + "0x06" + separator + "0x07" + separator + "0x08" + separator + "0x09" + separator + "0x0a" + separator + "0x0b" + separator + "0x0c" + separator + "0x0d" + separator + "0x0e" + separator + "0x0f");
                 // Rows run from start up to and including end, so the last row may read past end.
                 for (uint i = start; i <= end; i += (uint)zeilenlaenge)
                 {

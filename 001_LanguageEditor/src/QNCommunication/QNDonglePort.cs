@@ -174,8 +174,7 @@ namespace QNCommunication
                     }
                     if (check / 256 == bytelist[index + bytelist[index + 1] + 6] && check % 256 == bytelist[index + bytelist[index + 1] + 7])
                     {
-                        Telegram a = new Telegram(bytelist, index);
-                        liste.Add(a);
+                        liste.Add(new Telegram(bytelist, index));
                         index += bytelist[index + 1] + 8;
                     }
                     else
@@ -225,7 +224,7 @@ namespace QNCommunication
                     antwortlaenge = serport.ReadByte();
                     // After 0xAA and L, read L+6 bytes: serial (3), L+1 result bytes, and the
                     // checksum (2). With L=2, 8 bytes are read and 3 are returned.
-                    b = (int)((uint)antwortlaenge + 6);
+                    b = antwortlaenge + 6;
 
                     List<byte> replyarray = readNBytes(serport, b);
 
@@ -235,7 +234,7 @@ namespace QNCommunication
                         //es muss getestet werden, ob Checksumme passt und serial ok ist
                         uint chsum = (uint)antwortlaenge;
                         for (int i = 0; i < replyarray.Count - 2; i++)
-                            chsum += (uint)(replyarray[i] & 0xFF);
+                            chsum += replyarray[i];
 
                         if ((chsum / 256 == replyarray[replyarray.Count - 2]) && (chsum % 256 == replyarray[replyarray.Count - 1]) &&
                              g.Serial.Equals(new SerialNumber(replyarray[0], replyarray[1], replyarray[2])))

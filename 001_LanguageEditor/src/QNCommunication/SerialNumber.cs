@@ -40,7 +40,7 @@ namespace QNCommunication
         /// </summary>
         public override int GetHashCode()
         {
-            return (int)snu + (int)snh + (int)snl;
+            return snu + snh + snl;
         }
 
         public override bool Equals(object obj)
@@ -58,7 +58,7 @@ namespace QNCommunication
             uint sn;
             // The top bit of snu selects decimal encoding. Example: snu=0x81, snh=0x0D, snl=0x2C
             // give 44+256=300, 3*1000 and 1*100000, so 103300.
-            if ((this.snu & (byte)0x80) != 0)
+            if ((this.snu & 0x80) != 0)
             {
                 // Codificacion decimal
                 byte  dig_u, dig_d;
@@ -84,7 +84,6 @@ namespace QNCommunication
                 sn = (UInt32)(dig_u + dig_d * 1000u);
 
             }
-;
             return sn.ToString();
         }
     }
