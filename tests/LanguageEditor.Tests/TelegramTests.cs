@@ -50,7 +50,7 @@ namespace LanguageEditor.Tests
             Telegram t = new Telegram(new SerialNumber(0, 0, 0));
             t.Command = 0xE4;
             t.Data = new List<byte> { 0xFF, 0x80 };
-            Assert.Equal(new byte[] { 0xE4, 2, 0xFF, 0x80, 0x02, 0x65 }, t.gt());
+            Assert.Equal(new byte[] { 0xE4, 2, 0xFF, 0x80, 0x02, 0x65 }, t.GetBytes());
         }
     }
 }

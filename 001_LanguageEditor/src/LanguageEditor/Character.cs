@@ -230,9 +230,9 @@ namespace LanguageEditor
             retlist.Add((byte)bm.Height);
             byte content;
             Color pix;
-            for (int width = 0; width < bm.Width; width++)
+            for (int column = 0; column < bm.Width; column++)
             {
-                for (int height = 0; height < (bm.Height + 7) / 8; height++)
+                for (int byteRow = 0; byteRow < (bm.Height + 7) / 8; byteRow++)
                 {
                     content = 0;
                     // Bits used in the last byte; the bytes before it use all 8 rows.
@@ -241,8 +241,8 @@ namespace LanguageEditor
                     {
                         try
                         {
-                            if (bit < anz || height < bm.Height / 8)
-                                pix = bm.GetPixel(width, height * 8 + bit);
+                            if (bit < anz || byteRow < bm.Height / 8)
+                                pix = bm.GetPixel(column, byteRow * 8 + bit);
                             else
                             {
                                 pix = Color.White;
@@ -295,10 +295,10 @@ namespace LanguageEditor
         {
             int x, y;
             Color pixel = new Color();
-            int xmax = b.Width;
-            int xmin = 0;
-            int ymin = 0;
-            int ymax = b.Height;
+            int xmin = b.Width;
+            int xmax = 0;
+            int ymax = 0;
+            int ymin = b.Height;
             for (y = 0; y < b.Height; y++)
             {
                 for (x = 0; x < b.Width; x++)
@@ -306,30 +306,30 @@ namespace LanguageEditor
                     pixel = b.GetPixel(x, y);
                     if (pixel.A != 0)
                     {
-                        if (xmax > x)
-                            xmax = x; //wenns ein pixel ist => ist wsl schon die erste Reihe dabei
-                        if (ymax > y)
-                            ymax = y;
-                        if (xmin < x)
-                            xmin = x;
-                        if (ymin < y)
+                        if (xmin > x)
+                            xmin = x; //wenns ein pixel ist => ist wsl schon die erste Reihe dabei
+                        if (ymin > y)
                             ymin = y;
+                        if (xmax < x)
+                            xmax = x;
+                        if (ymax < y)
+                            ymax = y;
                     }
                 }
 
             }
             // Holds only when no pixel has a nonzero alpha. The margins are then left unchanged.
-            if (xmin < xmax || ymin < ymax) //It's an empty Image => don't cut anything
+            if (xmax < xmin || ymax < ymin) //It's an empty Image => don't cut anything
                 return (Bitmap)b.Clone();
 
-            Bitmap retval = new Bitmap(xmin - xmax + 1, b.Height);
+            Bitmap retval = new Bitmap(xmax - xmin + 1, b.Height);
             retval.SetResolution(72, 72);
             Graphics g = Graphics.FromImage(retval);
 
-            topWhite = ymax;
+            topWhite = ymin;
             // Height 12 with the last ink row at 9 gives 3.
-            bottomWhite = b.Height - ymin;
-            g.DrawImage(b, -xmax, 0);
+            bottomWhite = b.Height - ymax;
+            g.DrawImage(b, -xmin, 0);
             g.Dispose();
 
             return retval;

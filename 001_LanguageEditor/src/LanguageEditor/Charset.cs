@@ -336,7 +336,7 @@ namespace LanguageEditor
                 file.WriteLine("// Font: " + aFont.Name + " " + aFont.Size);
                 // Font smoothing is switched off for both passes, so that they render the same
                 // glyphs; the saved setting is restored afterwards.
-                Int32 d = Character.GetFontSmoothing();
+                Int32 fontSmoothing = Character.GetFontSmoothing();
                 Character.SetFontSmoothing(0);
                 // The running offset starts at 0, so bpt entries are offsets relative to pBitmaps,
                 // not to the start of the data.
@@ -372,7 +372,7 @@ namespace LanguageEditor
                 BitmapsLength = writeBPT16(BitmapsLength, file);
                 BitmapsLength = writeBPT17(BitmapsLength, file);
                 BitmapsLength = writeBPT18(BitmapsLength, file);
-                Character.SetFontSmoothing(d);
+                Character.SetFontSmoothing(fontSmoothing);
                 
                 file.Close();
                 File.Delete(save.FileName + "_");

@@ -233,13 +233,13 @@ namespace QNCommunication
             uint outputChAdress = writeAdress + (uint)cs.Chars.Count * 2 - 2;
             uint dataStartIndex = 512; //relative Adresse f?r den Start der Daten
             List<byte> writeList;
-            List<byte> readList = new List<byte>();
+            List<byte> offsetList = new List<byte>();
 
             dsf.stringLabel.Visible=false;
             dsf.charLabel.Visible=true;
-            readList.Add(0x00);
-            readList.Add(0x00);
-            if (!serPort.writeFlash(serial, writeAdress, readList)) //Terminator ganz oben im Charsets schreiben
+            offsetList.Add(0x00);
+            offsetList.Add(0x00);
+            if (!serPort.writeFlash(serial, writeAdress, offsetList)) //Terminator ganz oben im Charsets schreiben
                 return 0;
 
             //alle Chars bis auf Zeichen 0 in Flash schreiben (Zeichen 0 ist Space (Ascii 0x20)
@@ -255,12 +255,12 @@ namespace QNCommunication
                 writeList = cs.Chars[i].getQNBytes();
                 // Offsets are stored big-endian in 16 bits; an offset above 0xFFFF loses its high
                 // bits.
-                readList[0] = (byte)(dataStartIndex / 256); //Relative dataStartAdress nach hinten schieben, wird verwendet um Ausgabeadresse f??r diesen Char zu ermitteln
-                readList[1] = (byte)(dataStartIndex & 0xFF);
+                offsetList[0] = (byte)(dataStartIndex / 256); //Relative dataStartAdress nach hinten schieben, wird verwendet um Ausgabeadresse f??r diesen Char zu ermitteln
+                offsetList[1] = (byte)(dataStartIndex & 0xFF);
 
                 if (!serPort.writeFlash(this.serial, writeAdress + dataStartIndex, writeList)) //schreibe die Daten des Chars in den Flash
                     return 0;
-                if (!serPort.writeFlash(this.serial, outputChAdress, readList)) //schreibe die relative Adresse der Zeichendaten bei den Adressen des Stringtable
+                if (!serPort.writeFlash(this.serial, outputChAdress, offsetList)) //schreibe die relative Adresse der Zeichendaten bei den Adressen des Stringtable
                     return 0;
 
                 dataStartIndex += (uint)writeList.Count; //zum n?chsten Char in den Daten verschieben
@@ -281,12 +281,12 @@ namespace QNCommunication
             uint outputStringAdress = writeAdress + (uint)statementList.Count * 2 - 2;
             uint dataStartIndex = (uint)statementList.Count * 2;
             List<byte> writeList = new List<byte>();
-            List<byte> readList = new List<byte>();
+            List<byte> offsetList = new List<byte>();
 
             dsf.stringLabel.Visible = true;
             dsf.charLabel.Visible = false;
-            readList.Add(0x00);
-            readList.Add(0x00);
+            offsetList.Add(0x00);
+            offsetList.Add(0x00);
 
             // Example: 2 statements at 100 use table 100..103. Statement 1 with 3 indices is
             // written at 104 as 4,a,b,c,0 and slot 102 gets 0x0004. Statement 0 follows at 109 and
@@ -305,11 +305,11 @@ namespace QNCommunication
                 writeList.AddRange(statementList[i].Indices);//alle indices dran haengen
                 writeList.Add(0x00);//0 Byte am Ende dran ( da werden spaeter wieder die Befehlnummern reingeschieben)
 
-                readList[0] = (byte)(dataStartIndex / 256); //Relative Start Adresse im Stringtable
-                readList[1] = (byte)(dataStartIndex & 0xFF);
+                offsetList[0] = (byte)(dataStartIndex / 256); //Relative Start Adresse im Stringtable
+                offsetList[1] = (byte)(dataStartIndex & 0xFF);
                 if (!serPort.writeFlash(this.serial, writeAdress + dataStartIndex, writeList))//schreibe String in den Flash
                     return 0;
-                if (!serPort.writeFlash(this.serial, outputStringAdress, readList))//Schreibe Zeiger auf String ganz oben im Stringflash
+                if (!serPort.writeFlash(this.serial, outputStringAdress, offsetList))//Schreibe Zeiger auf String ganz oben im Stringflash
                     return 0;
 
                 dataStartIndex += (uint)writeList.Count; //zum n?chsten String in den Daten
@@ -331,16 +331,16 @@ namespace QNCommunication
             uint outputChAdress = writeAdress + (uint)cs.Chars.Count * 2 - 2;
             uint dataStartIndex = 512; //relative Adresse f?r den Start der Daten
             List<byte> writeList;
-            List<byte> readList = new List<byte>();
+            List<byte> offsetList = new List<byte>();
 
             dsf.stringLabel.Visible=false;
             dsf.charLabel.Visible=true;
-            readList.Add(0x00);
-            readList.Add(0x00);
+            offsetList.Add(0x00);
+            offsetList.Add(0x00);
 
             // The terminator in the slot of char 0 is checked first.
             List<byte> dList = serPort.readFlash(this, writeAdress, 2);
-            if (isuneqal(dList, readList))
+            if (isuneqal(dList, offsetList))
             {
                 return 0;
             }
@@ -353,16 +353,16 @@ namespace QNCommunication
                     return 0;
 
                 writeList = cs.Chars[i].getQNBytes();
-                readList[0] = (byte)(dataStartIndex / 256); //Relative dataStartAdress nach hinten schieben, wird verwendet um Ausgabeadresse f?r diesen Char zu ermitteln
-                readList[1] = (byte)(dataStartIndex & 0xFF);
+                offsetList[0] = (byte)(dataStartIndex / 256); //Relative dataStartAdress nach hinten schieben, wird verwendet um Ausgabeadresse f?r diesen Char zu ermitteln
+                offsetList[1] = (byte)(dataStartIndex & 0xFF);
 
                 dList = serPort.readFlash(this, writeAdress + dataStartIndex, writeList.Count);
                 if (isuneqal(dList, writeList))
                 {
                     return 0;
                 }
-                dList = serPort.readFlash(this, outputChAdress, readList.Count);
-                if (isuneqal(dList, readList))
+                dList = serPort.readFlash(this, outputChAdress, offsetList.Count);
+                if (isuneqal(dList, offsetList))
                 {
                     return 0;
                 }
@@ -406,12 +406,12 @@ namespace QNCommunication
             uint outputStringAdress = writeAdress + (uint)statementList.Count * 2 - 2;
             uint dataStartIndex = (uint)statementList.Count * 2;
             List<byte> writeList = new List<byte>();
-            List<byte> readList = new List<byte>();
+            List<byte> offsetList = new List<byte>();
 
             dsf.stringLabel.Visible = true;
             dsf.charLabel.Visible = false;
-            readList.Add(0x00);
-            readList.Add(0x00);
+            offsetList.Add(0x00);
+            offsetList.Add(0x00);
 
             for (int i = statementList.Count - 1; i >= 0; i--)
             {
@@ -427,15 +427,15 @@ namespace QNCommunication
                 writeList.AddRange(statementList[i].Indices);//alle indices dran haengen
                 writeList.Add(0x00);//0 Byte am Ende dran ( da werden spaeter wieder die Befehlnummern reingeschieben)
 
-                readList[0] = (byte)(dataStartIndex / 256); //Relative Start Adresse im Stringtable
-                readList[1] = (byte)(dataStartIndex & 0xFF);
+                offsetList[0] = (byte)(dataStartIndex / 256); //Relative Start Adresse im Stringtable
+                offsetList[1] = (byte)(dataStartIndex & 0xFF);
                 List<byte> dList = serPort.readFlash(this, writeAdress + dataStartIndex, writeList.Count);
                 if (isuneqal(dList, writeList))
                 {
                     return 0;
                 }
-                dList = serPort.readFlash(this, outputStringAdress, readList.Count);
-                if (isuneqal(dList, readList))
+                dList = serPort.readFlash(this, outputStringAdress, offsetList.Count);
+                if (isuneqal(dList, offsetList))
                 {
                     return 0;
                 }

@@ -216,21 +216,21 @@ namespace QNCommunication
         public List<Byte> readFlash(Gauge g, UInt32 adress, int count)
         {
             int bytestoread = count;
-            int anzahlBlocks;
+            int blocksize;
             List<Byte> ret;
             List<Byte> readdata = new List<byte>();
             List<Byte> parameter = new List<Byte>(4);
             while (bytestoread > 0)
             {
                 if (bytestoread > 16)
-                    anzahlBlocks = 16;
+                    blocksize = 16;
                 else
-                    anzahlBlocks = bytestoread;
+                    blocksize = bytestoread;
                 parameter.Clear();
                 parameter.Add((Byte)((adress & 0xFF0000) >> 16));
                 parameter.Add((Byte)((adress & 0x00FF00) >> 8));
                 parameter.Add((Byte)(adress & 0x0000FF));
-                parameter.Add((Byte)anzahlBlocks);
+                parameter.Add((Byte)blocksize);
                 int retries = 3;
                 do
                 {

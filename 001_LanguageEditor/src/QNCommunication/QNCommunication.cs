@@ -38,8 +38,8 @@ namespace QNCommunication
             List<Byte> response;
 
             // Search dialog
-            SearchGaugeForm dS = new SearchGaugeForm();
-            dS.Show();
+            SearchGaugeForm searchForm = new SearchGaugeForm();
+            searchForm.Show();
             // The search runs on the UI thread, so pumping messages here lets the dialog paint
             // before the first port is queried.
             Application.DoEvents();
@@ -57,12 +57,12 @@ namespace QNCommunication
                         response = ((QNDonglePort)p).sendBroadcast();
                         List<Telegram> telegramList = p.getTelegrams(response);
                         // Pumping messages lets a click on the dialog's cancel button set
-                        // dS.cancelled before the next port is searched.
+                        // searchForm.cancelled before the next port is searched.
                         Application.DoEvents();
-                        if (dS.cancelled)
+                        if (searchForm.cancelled)
                         {
                             p.Serport.Close();
-                            dS.Close();
+                            searchForm.Close();
                             // On cancel, the gauges found so far are returned.
                             return tmpGauges;
                         }
@@ -73,19 +73,19 @@ namespace QNCommunication
                                 if (tmpTg.Command == QNCommunication.QNC_READGAUGEINFO)
                                 {
                                     // Check if the gauge has already been found
-                                    bool gaugeExists = true;
-                                    // gaugeExists stays true only when no gauge already in the
+                                    bool isNewGauge = true;
+                                    // isNewGauge stays true only when no gauge already in the
                                     // list has this serial, so each serial is added once even if
                                     // it answered more than once.
                                     foreach (Gauge tmpGauge in tmpGauges)
                                     {
                                         if (tmpGauge.Serial.Equals(tmpTg.Serial))
                                         {
-                                            gaugeExists = false;
+                                            isNewGauge = false;
                                             break;
                                         }
                                     }
-                                    if (gaugeExists)
+                                    if (isNewGauge)
                                     {
                                         Gauge tmpGauge = new Gauge(p);
                                         tmpGauge.Serial = tmpTg.Serial;
@@ -127,7 +127,7 @@ namespace QNCommunication
                     p.Serport.Close();
                 }
             }
-            dS.Close();
+            searchForm.Close();
             return tmpGauges;
         }
     }

@@ -215,20 +215,20 @@ namespace QNCommunication
 
             try
             {
-                int b;
+                int bytesToRead;
                 int antwortlaenge;
-                int anzahlzuversenden = serport.ReadByte();
-                if (anzahlzuversenden == QNCommunication.ECHO)
+                int startByte = serport.ReadByte();
+                if (startByte == QNCommunication.ECHO)
                 {
                     //es ist einTelegram 
                     antwortlaenge = serport.ReadByte();
                     // After 0xAA and L, read L+6 bytes: serial (3), L+1 result bytes, and the
                     // checksum (2). With L=2, 8 bytes are read and 3 are returned.
-                    b = antwortlaenge + 6;
+                    bytesToRead = antwortlaenge + 6;
 
-                    List<byte> replyarray = readNBytes(serport, b);
+                    List<byte> replyarray = readNBytes(serport, bytesToRead);
 
-                    if (replyarray.Count == b)
+                    if (replyarray.Count == bytesToRead)
                     {
                         //Ein Telegram kann dargestellt werden
                         //es muss getestet werden, ob Checksumme passt und serial ok ist
@@ -239,7 +239,7 @@ namespace QNCommunication
                         if ((chsum / 256 == replyarray[replyarray.Count - 2]) && (chsum % 256 == replyarray[replyarray.Count - 1]) &&
                              g.Serial.Equals(new SerialNumber(replyarray[0], replyarray[1], replyarray[2])))
                         {
-                            for (int i = 3; i < b - 2; i++)
+                            for (int i = 3; i < bytesToRead - 2; i++)
                                 retVal.Add(replyarray[i]);
                         }
                     }

@@ -97,7 +97,7 @@ namespace QNCommunication
             return data.ToArray();
         }
 
-        public byte[] gt()
+        public byte[] GetBytes()
         {
             // Layout is command, length and data, plus two trailing bytes. The cast keeps only the
             // low byte of data counts above 255.
