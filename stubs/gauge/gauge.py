@@ -1,5 +1,5 @@
 #!/usr/bin/env python3
-"""Stand-in for the QN gauges and their FTDI adapters (JOBS.md G11): several gauges behind a
+"""Stand-in for the QN gauges and their FTDI adapters: several gauges behind a
 dongle (PID E691) and one gauge on a cable (PID E690), each on the device side of a socat pty
 pair, speaking the framings of QNDonglePort and QNCablePort. Started by stubs/gauge/start.
 

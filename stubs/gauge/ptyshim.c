@@ -1,4 +1,4 @@
-/* Stand-in for the modem-control lines of a real FTDI serial port (JOBS.md G11).
+/* Stand-in for the modem-control lines of a real FTDI serial port.
  * mono's SerialPort sets DTR/RTS with ioctls that a pty refuses (ENOTTY), so it cannot
  * open the socat ptys of stubs/gauge. Loaded with LD_PRELOAD, this wraps ioctl and turns a
  * failed TIOCMGET/TIOCMSET/TIOCMBIS/TIOCMBIC into success (TIOCMGET reports no lines set).

@@ -231,7 +231,7 @@ namespace QNCommunication
             // Slot of the last char, walked down by 2 to startadress + 2. Example: 3 chars at 1000
             // gives 1004.
             uint outputChAdress = writeAdress + (uint)cs.Chars.Count * 2 - 2;
-            uint dataStartIndex = 512; //relative Adresse f?r den Start der Daten
+            uint dataStartIndex = 512; //relative Adresse für den Start der Daten
             List<byte> writeList;
             List<byte> offsetList = new List<byte>();
 
@@ -255,7 +255,7 @@ namespace QNCommunication
                 writeList = cs.Chars[i].getQNBytes();
                 // Offsets are stored big-endian in 16 bits; an offset above 0xFFFF loses its high
                 // bits.
-                offsetList[0] = (byte)(dataStartIndex / 256); //Relative dataStartAdress nach hinten schieben, wird verwendet um Ausgabeadresse f??r diesen Char zu ermitteln
+                offsetList[0] = (byte)(dataStartIndex / 256); //Relative dataStartAdress nach hinten schieben, wird verwendet um Ausgabeadresse für diesen Char zu ermitteln
                 offsetList[1] = (byte)(dataStartIndex & 0xFF);
 
                 if (!serPort.writeFlash(this.serial, writeAdress + dataStartIndex, writeList)) //schreibe die Daten des Chars in den Flash
@@ -263,13 +263,13 @@ namespace QNCommunication
                 if (!serPort.writeFlash(this.serial, outputChAdress, offsetList)) //schreibe die relative Adresse der Zeichendaten bei den Adressen des Stringtable
                     return 0;
 
-                dataStartIndex += (uint)writeList.Count; //zum n?chsten Char in den Daten verschieben
-                outputChAdress -= 2;//zur n?chsten Ausgabeadresse f?r die Zeichen verschieben
+                dataStartIndex += (uint)writeList.Count; //zum nächsten Char in den Daten verschieben
+                outputChAdress -= 2;//zur nächsten Ausgabeadresse für die Zeichen verschieben
             }
             return writeAdress + dataStartIndex;
         }
         /*!
-        \brief ?bertrage eine Stringtable in den Davon-Flash
+        \brief Übertrage eine Stringtable in den Davon-Flash
 
         \param startadress Die Adresse des ersten Bytes
         \param statementList Die Liste der Statements
@@ -312,8 +312,8 @@ namespace QNCommunication
                 if (!serPort.writeFlash(this.serial, outputStringAdress, offsetList))//Schreibe Zeiger auf String ganz oben im Stringflash
                     return 0;
 
-                dataStartIndex += (uint)writeList.Count; //zum n?chsten String in den Daten
-                outputStringAdress -= 2; //zur naechsten Ausgabeadresse f?r den String
+                dataStartIndex += (uint)writeList.Count; //zum nächsten String in den Daten
+                outputStringAdress -= 2; //zur naechsten Ausgabeadresse für den String
             }
             return writeAdress + dataStartIndex;
         }
@@ -329,7 +329,7 @@ namespace QNCommunication
 
             uint writeAdress = startadress; //Speicheradresse, bei der mit dem schreiben begonnen wird
             uint outputChAdress = writeAdress + (uint)cs.Chars.Count * 2 - 2;
-            uint dataStartIndex = 512; //relative Adresse f?r den Start der Daten
+            uint dataStartIndex = 512; //relative Adresse für den Start der Daten
             List<byte> writeList;
             List<byte> offsetList = new List<byte>();
 
@@ -353,7 +353,7 @@ namespace QNCommunication
                     return 0;
 
                 writeList = cs.Chars[i].getQNBytes();
-                offsetList[0] = (byte)(dataStartIndex / 256); //Relative dataStartAdress nach hinten schieben, wird verwendet um Ausgabeadresse f?r diesen Char zu ermitteln
+                offsetList[0] = (byte)(dataStartIndex / 256); //Relative dataStartAdress nach hinten schieben, wird verwendet um Ausgabeadresse für diesen Char zu ermitteln
                 offsetList[1] = (byte)(dataStartIndex & 0xFF);
 
                 dList = serPort.readFlash(this, writeAdress + dataStartIndex, writeList.Count);
@@ -366,8 +366,8 @@ namespace QNCommunication
                 {
                     return 0;
                 }
-                dataStartIndex += (uint)writeList.Count; //zum n?chsten Char in den Daten verschieben
-                outputChAdress -= 2;//zur n?chsten Ausgabeadresse f?r die Zeichen verschieben
+                dataStartIndex += (uint)writeList.Count; //zum nächsten Char in den Daten verschieben
+                outputChAdress -= 2;//zur nächsten Ausgabeadresse für die Zeichen verschieben
             }
 
             return writeAdress + dataStartIndex;
@@ -439,8 +439,8 @@ namespace QNCommunication
                 {
                     return 0;
                 }
-                dataStartIndex += (uint)writeList.Count; //zum n?chsten String in den Daten
-                outputStringAdress -= 2; //zur naechsten Ausgabeadresse f?r den String
+                dataStartIndex += (uint)writeList.Count; //zum nächsten String in den Daten
+                outputStringAdress -= 2; //zur naechsten Ausgabeadresse für den String
             }
 
 

@@ -130,7 +130,7 @@ namespace QNCommunication
             return ret;
         }
         /// <summary>
-        /// Discards everything arriving in the next 500 s...
+        /// Discards everything arriving in the next 500 ms.
         /// </summary>
         protected void flushLine(SerialPort serport)
         {
