@@ -114,15 +114,16 @@ namespace QN7_NewExcelExportGenerator
                 tableHeader[4] = "";
             }
 
+            // get_Value on a multi-cell range returns a 1-based two-dimensional array, hence
+            // GetValue(i, 1) with i from 1 to measurecount. The range spans at least two rows,
+            // since a single cell gives no array.
+            string lastRow = (Math.Max(measurecount, 2) + 4).ToString();
             if (mode) {
                 Array[] cells = new Array[4];
-                // get_Value on a multi-cell range returns a 1-based two-dimensional array, hence
-                // GetValue(i, 1) with i from 1 to measurecount. The range spans at least two rows,
-                // since a single cell gives no array.
-                cells[0] = (System.Array)ws.Range["A5:A" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
-                cells[1] = (System.Array)ws.Range["B5:B" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
-                cells[2] = (System.Array)ws.Range["C5:C" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
-                cells[3] = (System.Array)ws.Range["D5:D" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
+                cells[0] = (System.Array)ws.Range["A5:A" + lastRow].get_Value();
+                cells[1] = (System.Array)ws.Range["B5:B" + lastRow].get_Value();
+                cells[2] = (System.Array)ws.Range["C5:C" + lastRow].get_Value();
+                cells[3] = (System.Array)ws.Range["D5:D" + lastRow].get_Value();
 
                 for (int i = 1; i <= measurecount; i++) {
                     cellsData[i - 1, 0] = cells[0].GetValue(i, 1);
@@ -137,10 +138,10 @@ namespace QN7_NewExcelExportGenerator
 
             } else { // not mode
                 Array[] cells = new Array[4];
-                cells[0] = (System.Array)ws.Range["A5:A" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
-                cells[1] = (System.Array)ws.Range["B5:B" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
-                cells[2] = (System.Array)ws.Range["C5:C" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
-                cells[3] = (System.Array)ws.Range["D5:D" + (Math.Max(measurecount, 2) + 4).ToString()].get_Value();
+                cells[0] = (System.Array)ws.Range["A5:A" + lastRow].get_Value();
+                cells[1] = (System.Array)ws.Range["B5:B" + lastRow].get_Value();
+                cells[2] = (System.Array)ws.Range["C5:C" + lastRow].get_Value();
+                cells[3] = (System.Array)ws.Range["D5:D" + lastRow].get_Value();
                 for (int i = 1; i <= measurecount; i++) {
                     cellsData[i - 1, 0] = cells[0].GetValue(i, 1);
                     cellsData[i - 1, 1] = cells[1].GetValue(i, 1);

@@ -61,7 +61,6 @@ namespace QNCommunication
                         Application.DoEvents();
                         if (searchForm.cancelled)
                         {
-                            p.Serport.Close();
                             searchForm.Close();
                             // On cancel, the gauges found so far are returned.
                             return tmpGauges;
@@ -119,11 +118,15 @@ namespace QNCommunication
                         }
                         tmpGauges.Add(tmpGauge);
                     }
-                    // The port is closed after the search, even if it was already open before.
-                    p.Serport.Close();
                 }
                 catch (Exception)
                 {
+
+                }
+                finally
+                {
+                    // The port is closed after the search, on cancel and on error too, even if it
+                    // was already open before.
                     p.Serport.Close();
                 }
             }
